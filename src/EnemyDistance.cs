@@ -1,0 +1,8 @@
+/// <summary>
+/// Pairs a transform with its measured distance.
+/// </summary>
+public class EnemyDistance
+{
+    public UnityEngine.Transform transform;
+    public float distance;
+}
