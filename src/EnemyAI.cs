@@ -426,11 +426,10 @@ public class EnemyAI : MonoBehaviour
         }
         else if (num < 0)
         {
-            for (int i = 0; i < insLittleMans.Count; i++)
+            for (int i = insLittleMans.Count - 1; i >= 0; i--)
             {
                 if (insLittleMans[i].gameObject.layer != gameObject.layer)
                 {
-                    // RemoveAt inside a forward loop skips the element after each removed one.
                     insLittleMans.RemoveAt(i);
                 }
             }

@@ -461,7 +461,7 @@ public class GameControl : MonoBehaviour
             if (playInfor.name == PlayerPrefs.GetString("playName"))
             {
                 int persssInt = lists.IndexOf(playInfor);
-                deadPlayRankText.text = "#" + persssInt;
+                deadPlayRankText.text = "#" + (persssInt + 1);
             }
         }
     }

@@ -130,7 +130,7 @@ public class PlayerControl : MonoBehaviour
             }
             else if (otherGamObj.tag == "enemy" && Vector3.Distance(otherGamObj.transform.position, transform.position) < 3)
             {
-                string enemyName = otherGamObj.GetComponent<LittleMan>().target.GetComponent<EnemyAI>().overHeadName.text;
+                string enemyName = otherGamObj.GetComponent<EnemyAI>().overHeadName.text;
                 gameControl.PlayDeadGameOver(enemyName);
             }
         }
