@@ -24,7 +24,7 @@ while (!Application.hasQuit && (line = Console.ReadLine()) != null)
     }
 }
 
-// A tap or key lands in one frame of 1/30 s; wait runs frames, pause stops them until resume.
+// A tap or key lands in one frame of 1/30 s; wait runs frames; pause and resume run none.
 static bool Play(string[] words)
 {
     string command = words.Length > 0 ? words[0] : "";
@@ -65,12 +65,12 @@ static bool Play(string[] words)
     return true;
 }
 
-// Each active UI text with its object's name, then the player's score.
+// Each active UI text with its object's name and its colour, then the player's score.
 static void Show()
 {
-    foreach (GameObject o in Host.objects.Where(o => o.activeInHierarchy && o.GetComponent<Text>()?.text.Length > 0))
+    foreach (Text t in Host.objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Text>()).Where(t => t?.text.Length > 0))
     {
-        Console.WriteLine(o.name + ": " + o.GetComponent<Text>().text);
+        Console.WriteLine($"{t.name}: {t.text} [#{(int)(t.color.r * 255):x2}{(int)(t.color.g * 255):x2}{(int)(t.color.b * 255):x2}]");
     }
     if (Scenes.game != null) Console.WriteLine("score: " + Scenes.player.scores);
 }
