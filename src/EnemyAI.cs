@@ -157,6 +157,7 @@ public class EnemyAI : MonoBehaviour
                 if (insLittleMans[i].gameObject.layer != gameObject.layer)
                 {
                     ScoresControl(-1);
+                    i--;
                 }
                 else
                 {
@@ -189,6 +190,7 @@ public class EnemyAI : MonoBehaviour
                 if (insLittleMans[i].gameObject.layer != gameObject.layer)
                 {
                     ScoresControl(-1);
+                    i--;
                 }
                 else
                 {
@@ -222,6 +224,7 @@ public class EnemyAI : MonoBehaviour
             if (insLittleMans[i].gameObject.layer != gameObject.layer)
             {
                 ScoresControl(-1);
+                i--;
             }
             else
             {
