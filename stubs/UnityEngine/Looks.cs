@@ -87,9 +87,10 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
-        public void SetBool(string name, bool value) => bools[name] = value;
+        /// <summary>There is no animation to drive.</summary>
+        public void SetBool(string name, bool value)
+        {
+        }
     }
 
     public class AudioClip : Object
