@@ -292,10 +292,10 @@ public class GameControl : MonoBehaviour
             // also match here.
             if(playInfor.name== PlayerPrefs.GetString("playName"))
             {
-                int persssInt= lists.IndexOf(playInfor);
+                int playerIndex= lists.IndexOf(playInfor);
                 // A player ranked fourth or lower (index above 2) is shown in the fourth row
                 // instead of the normal list.
-                if(persssInt>2)
+                if(playerIndex>2)
                 {
                     rank4.SetActive(true);
                     rankTexts[3].text = "x" + playInfor.score + " " + playInfor.name;
@@ -311,7 +311,7 @@ public class GameControl : MonoBehaviour
                 float num = Mathf.Clamp(1 + lists[0].score * 0.05f, 1, 3);
                 crown.localScale= new Vector3(num, num, num);
 
-                if(persssInt== 0)
+                if(playerIndex== 0)
                 {
                     crownTarget = play.transform;
                 }
@@ -372,12 +372,12 @@ public class GameControl : MonoBehaviour
         {
             if (playInfor.name == PlayerPrefs.GetString("playName"))
             {
-                int persssInt = lists.IndexOf(playInfor);
+                int playerIndex = lists.IndexOf(playInfor);
                 // The player's row is highlighted by its place in the list, only when that place
                 // has a background image.
-                if(persssInt< rankBgs.Length)
+                if(playerIndex< rankBgs.Length)
                 {
-                    rankBgs[persssInt].color = new Color(1, 1, 1, 0.6f);
+                    rankBgs[playerIndex].color = new Color(1, 1, 1, 0.6f);
                 }
             }
         }
@@ -460,8 +460,8 @@ public class GameControl : MonoBehaviour
         {
             if (playInfor.name == PlayerPrefs.GetString("playName"))
             {
-                int persssInt = lists.IndexOf(playInfor);
-                deadPlayRankText.text = "#" + (persssInt + 1);
+                int playerIndex = lists.IndexOf(playInfor);
+                deadPlayRankText.text = "#" + (playerIndex + 1);
             }
         }
     }
