@@ -753,10 +753,10 @@ public class GameControl : MonoBehaviour
 
     public void EnemysAllDieTest()
     {
-        StartCoroutine(enemyKill());
+        StartCoroutine(EnemysDieCount());
     }
 
-    IEnumerator enemyKill()
+    IEnumerator EnemysDieCount()
     {
         yield return new WaitForSeconds(1);
         int die = 0;
