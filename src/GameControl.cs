@@ -735,10 +735,10 @@ public class GameControl : MonoBehaviour
         int width = Screen.width;
         // Rendering height is scaled so the width is always 720 and the aspect ratio is kept; e.g.
         // a 1080x2340 screen gives 2340*720/1080 = 1560, so the game renders at 720x1560.
-        int difValue = (int)(hight * 720/ width);
-        Screen.SetResolution(720, difValue, false);
+        int scaledHeight = hight * 720/ width;
+        Screen.SetResolution(720, scaledHeight, false);
         showWidth = 720;
-        showHeight = difValue;
+        showHeight = scaledHeight;
         // The screen centre is stored in x and z, not x and y, because TargetFind adds world x/z
         // offsets to it directly; it is the origin for the rival pointers.
         screenPos = new Vector3(showWidth / 2, 0, showHeight / 2);
