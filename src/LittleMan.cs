@@ -198,9 +198,9 @@ public class LittleMan : MonoBehaviour
         {
             // Both sides are compared by their leaders' scores; only a strictly higher score
             // steals the follower.
-            int otherScore = target.GetComponent<Scores>().score;
-            int otherScore2 = other.GetComponent<LittleMan>().target.GetComponent<Scores>().score;
-            if (otherScore2 > otherScore)
+            int leaderScore = target.GetComponent<Scores>().score;
+            int otherLeaderScore = other.GetComponent<LittleMan>().target.GetComponent<Scores>().score;
+            if (otherLeaderScore > leaderScore)
             {
                 // A leader that has been deactivated is not sent the -1.
                 if (target.gameObject.activeSelf)
@@ -230,9 +230,9 @@ public class LittleMan : MonoBehaviour
         {
             if (!iswalk && Vector3.Distance(transform.position, other.transform.position) < 3)
             {
-                int otherScore = target.GetComponent<Scores>().score;
-                int otherScore2 = other.GetComponent<Scores>().score;
-                if (otherScore2 > otherScore)
+                int leaderScore = target.GetComponent<Scores>().score;
+                int otherLeaderScore = other.GetComponent<Scores>().score;
+                if (otherLeaderScore > leaderScore)
                 {
                     target.SendMessage("ScoresControl", -1);
                     target = other.transform;
