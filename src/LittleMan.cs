@@ -283,9 +283,9 @@ public class LittleMan : MonoBehaviour
 
         // The material is only swapped when its _BackColor differs, to avoid replacing the
         // instance for no change.
-        Color thisColor2 = meshRenderer.material.GetColor("_BackColor");
-        Color thisColor01 = newMaterial.GetColor("_BackColor");
-        if (thisColor2 != thisColor01)
+        Color currentColor = meshRenderer.material.GetColor("_BackColor");
+        Color newColor = newMaterial.GetColor("_BackColor");
+        if (currentColor != newColor)
         {
             meshRenderer.material = newMaterial;
             littlMan_BodyMesh.material = newMaterial;
