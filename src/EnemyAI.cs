@@ -106,8 +106,7 @@ public class EnemyAI : MonoBehaviour
         // Far from the player the rival gains 1 point every 3.5 s without collecting followers.
         if (dis > findDistance + 1 && addScoreTime > 3.5f)
         {
-            int addScoreNum = 1;
-            ScoresControl(addScoreNum);
+            ScoresControl(1);
             addScoreTime = 0;
         }
 

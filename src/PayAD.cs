@@ -26,7 +26,7 @@ public class PayAD : MonoBehaviour
             AndroidJavaObject jo = OpenAndroid.GetStatic<AndroidJavaObject>("currentActivity");
             // Calls a "buy" method with argument 0 on the current Android activity; the returned
             // state is not used.
-            string pay_State = jo.Call<string>("buy", 0);
+            jo.Call<string>("buy", 0);
         }
     }
 }
